@@ -331,6 +331,7 @@ public class MainMenuControl : MonoBehaviour
         
         gameMenu.SetActive(true);
         menuCanvas.SetActive(false);
+        dificultPanel.SetActive(false);
         saveProgressPanel.SetActive(false);
         gameOptionsPanel.SetActive(false);
         edgesToggle.SetActive(false);
@@ -355,6 +356,7 @@ public class MainMenuControl : MonoBehaviour
         continuePuzzleMenu.SetActive(false);
         rateMenu.SetActive(false);
         exitMenu.SetActive(false);
+        saveProgressPanel.SetActive(false);
         AdManager.ShowInterstitial();
     }
 

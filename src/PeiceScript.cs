@@ -131,6 +131,7 @@ public class PeiceScript : MonoBehaviour , IDragHandler, IEndDragHandler, IPoint
     {
         defaultPos = _defaultPos;
         isInPlace = false;
+        myRotation = Mathf.RoundToInt(transform.eulerAngles.z / 90) % rotations.Length;
         // Exact comparison with zero works because saved angles are multiples of 90 stored from
         // eulerAngles.
         if (transform.eulerAngles == Vector3.zero &&
