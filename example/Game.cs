@@ -162,7 +162,7 @@ public class Game
                 f.SetValue(importer, new Set { setID = id, setName = name, splash = Art(name + "Splash", Color.white).texture, setIcons = Pictures("Icon"), setImages = Pictures("Picture") });
             }
         }
-        ((AssetImporterScript)importers.GetComponent<AssetImporterScript>()).galeryPrefab = tile;
+        importers.GetComponent<AssetImporterScript>().galeryPrefab = tile;
 
         // The menu.
         Transform canvas = UI("Canvas", main.transform, true, typeof(Canvas)).transform;
@@ -276,7 +276,7 @@ public class Game
         Btn("DontSave", panel, menu.DontSaveProgress);
         Btn("Cancel", panel, menu.CloseSaveProgressMenu);
 
-        menu.watchVideoForHintsPanel = UI("HintVideoPanel", gameCanvas, false).gameObject;
+        menu.watchVideoForHintsPanel = UI("HintVideoPanel", gameCanvas, false);
         Btn("WatchHintVideo", menu.watchVideoForHintsPanel.transform, menu.WatchVideoForHints);
         menu.videoForHintsCompletedPanel = Label("HintVideoDone", gameCanvas, "You got 3 more hints", false).gameObject;
         menu.videoForHintsNotCompleted = Label("HintVideoNotCompleted", gameCanvas, "Video not completed", false).gameObject;

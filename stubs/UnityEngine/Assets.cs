@@ -134,7 +134,6 @@ namespace UnityEngine
     /// <summary>Orthographic, looking down z without turning.</summary>
     public class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5;
         float halfWidth => orthographicSize * Screen.width / Screen.height;
 
@@ -158,7 +157,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
         public bool mute { get; set; }
         public bool isPlaying { get; private set; }
         /// <summary>Every clip that PlayOneShot was given, in order.</summary>

@@ -12,7 +12,7 @@ namespace UnityEngine
         /// <summary>A power of two, so that sums of frame times stay exact.</summary>
         public const float deltaTime = 1f / 64;
         public static float time { get; private set; }
-        public static bool playing { get; private set; }
+        static bool playing;
 
         internal class Invocation
         {

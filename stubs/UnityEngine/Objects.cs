@@ -105,9 +105,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public bool activeSelf { get; internal set; } = true;
         public bool activeInHierarchy => activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
-        public GameObject gameObject => this;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {
