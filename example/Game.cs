@@ -2,6 +2,7 @@
 // expect (no scene file; one-colour placeholders named after the art they stand for), runs the
 // editor step, starts the scene and passes a person's commands to it. The tests start it the same way.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -285,6 +286,7 @@ public class Game
         hidePlace.anchoredPosition = new Vector2(-800, -400);
         Image preview = Picture("SlidingPreview", gameCanvas);
         ((RectTransform)preview.transform).anchoredPosition = new Vector2(200, 200);
+        ((RectTransform)preview.transform).sizeDelta = new Vector2(300, 300);
         menu.slidingPreview = preview.gameObject.AddComponent<SlidingPreviewControl>();
         menu.slidingPreview.canvas = gameCanvas.GetComponent<Canvas>();
         menu.slidingPreview.gameCam = game.GetComponent<Camera>();
@@ -338,6 +340,22 @@ public class Game
         Engine.Frame();
     }
 
+    /// <summary>Runs a person's command, then names the effects that it played, in order with repeats
+    /// counted, and a start or stop of the music.</summary>
+    public void RunAndHear(string line)
+    {
+        int heard = audio.effectsAsrc.oneShots.Count;
+        bool music = audio.musicAsrc.isPlaying;
+        Run(line);
+        var runs = new List<(string name, int times)>();
+        foreach (AudioClip clip in audio.effectsAsrc.oneShots.Skip(heard))
+            if (runs.Count > 0 && runs[^1].name == clip.name) runs[^1] = (clip.name, runs[^1].times + 1);
+            else runs.Add((clip.name, 1));
+        List<string> said = runs.Select(r => r.name + (r.times > 1 ? " x" + r.times : "")).ToList();
+        if (audio.musicAsrc.isPlaying != music) said.Add(music ? "music stopped" : "music started");
+        if (said.Count > 0) Console.WriteLine("sounds: " + string.Join(", ", said));
+    }
+
     static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 
     /// <summary>An active object by name or by the end of its path.</summary>
@@ -378,12 +396,15 @@ public class Game
     /// <summary>Prints what the screen shows.</summary>
     public void Look()
     {
+        if (splash.gameObject.activeInHierarchy) Console.WriteLine("splash: " + splash.childCount + " pieces [" + splashMaterial.mainTexture?.name + "]");
         foreach (Transform t in Object.FindObjectsOfType<Transform>())
         {
             if (t.GetComponent<Text>() is Text text) Console.WriteLine("text " + Path(t) + ": " + text.text);
             string sprite = " [" + t.GetComponent<Image>()?.sprite?.name + "]";
             if (t.GetComponent<Button>() is Button b) Console.WriteLine("button " + Path(t) + sprite + (b.interactable ? "" : " disabled"));
-            else if (t.GetComponent<Image>() != null) Console.WriteLine("image " + Path(t) + sprite);
+            else if (t.GetComponent<Image>() != null) Console.WriteLine("image " + Path(t) + sprite
+                + (t.GetComponent<SlidingPreviewControl>() != null ? " at " + ((RectTransform)t).anchoredPosition + " size " + ((RectTransform)t).sizeDelta : ""));
+            if (t.GetComponent<SpriteRenderer>() is SpriteRenderer r && r.enabled && r.sprite != null) Console.WriteLine("sprite " + Path(t) + " [" + r.sprite.name + "]");
             if (t.GetComponent<PeiceScript>() is PeiceScript p)
                 Console.WriteLine("piece " + p.name + " at " + t.position + " angle " + t.eulerAngles.z + " uv " + p.mFilter.mesh.uv[0] + (p.isInPlace ? " in place" : ""));
         }

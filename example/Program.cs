@@ -7,7 +7,7 @@ Game game = Game.Start(args);
 string line;
 while (!game.quit && (line = Console.ReadLine()) != null)
 {
-    try { game.Run(line); }
+    try { game.RunAndHear(line); }
     catch (Exception e) { Console.WriteLine("error: " + e); }
 }
 PlayerPrefs.Save();
