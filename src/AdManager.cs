@@ -185,19 +185,20 @@ public class AdManager : MonoBehaviour
     // ———————————————– RATE/MORE ———————————————– ///
     public void RateApp()
     {
-        // Unlike the other calls there is no editor check here, so calling this in the editor
-        // reaches the Android bridge.
-        using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        if (Application.isEditor == false)
         {
-            using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+            using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
-                jo.Call("Rate", ""); // jav klasa
-                // The "rated" flag is saved right after the Java call returns, whether or not the
-                // user actually rates.
-                PlayerPrefs.SetInt("rated", 1);
-                PlayerPrefs.Save();
+                using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+                {
+                    jo.Call("Rate", ""); // jav klasa
+                }
             }
         }
+        // The "rated" flag is saved right after the Java call returns (at once in the editor),
+        // whether or not the user actually rates.
+        PlayerPrefs.SetInt("rated", 1);
+        PlayerPrefs.Save();
     }
 
     public void ShareApp()

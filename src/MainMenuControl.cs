@@ -784,6 +784,8 @@ public class MainMenuControl : MonoBehaviour
         Texture2D tex = new Texture2D(512, 512);
         tex.ReadPixels(new Rect(0, 0, tempRT.width, tempRT.height), 0, 0);
         tex.Apply();
+        RenderTexture.active = null;
+        RenderTexture.ReleaseTemporary(tempRT);
 
         // shareName is set only here, and OpenShareMore sends whatever value it last held.
         shareName = AssetsHolder.Instance.importedSet.setName + "Puzzle" + selectedImage.ToString();
@@ -802,6 +804,8 @@ public class MainMenuControl : MonoBehaviour
                 jo.Call("createDirectoryAndSaveFile", args);
             }
         }
+        map.Dispose();
+        Destroy(tex);
     }
 
     /// <summary>
@@ -847,18 +851,21 @@ public class MainMenuControl : MonoBehaviour
 
     public void RateApp() //Called only from the prompt !!
     {
-        using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        rateMenu.SetActive(false);
+        if (!Application.isEditor)
         {
-            using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+            using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
-                rateMenu.SetActive(false);
-                // Setting rated to 1 stops the start counter and the prompt for good.
-                jo.Call("Rate", string.Empty);
-                PlayerPrefs.SetInt("rated", 1);
-                PlayerPrefs.Save();
-                AdManager.FlurrySingle("RateClicked");
+                using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+                {
+                    jo.Call("Rate", string.Empty);
+                }
             }
         }
+        // Setting rated to 1 stops the start counter and the prompt for good.
+        PlayerPrefs.SetInt("rated", 1);
+        PlayerPrefs.Save();
+        AdManager.FlurrySingle("RateClicked");
 
     }
 

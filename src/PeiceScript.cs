@@ -313,7 +313,8 @@ public class PeiceScript : MonoBehaviour , IDragHandler, IEndDragHandler, IPoint
         }
         transform.position = defaultPos;
         transform.localScale = Vector3.one;
-        // Rotation has reached zero here, so the check passes and counts the piece.
+        // The turn may end a frame after the move, so rotation is set to zero for the check to count the piece.
+        transform.eulerAngles = Vector3.zero;
         CheckIfInPlace();
     }
 }

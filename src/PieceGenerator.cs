@@ -149,6 +149,7 @@ public class PieceGenerator : MonoBehaviour
     {
         foreach (PeiceScript piece in pieces)
         {
+            Destroy(piece.mFilter.sharedMesh);
             Destroy(piece.gameObject);
         }
         pieces.Clear();
@@ -479,10 +480,9 @@ public class PieceGenerator : MonoBehaviour
                 // Only x and y are restored; the saved z is dropped and the piece placed at z = 1.
                 string[] posData = pieceData[1].Split(posDataSplit, System.StringSplitOptions.RemoveEmptyEntries);
                 
-                // float.Parse uses the current culture, matching ToString at save time only if the
-                // culture is unchanged.
-                newPiece.transform.position = new Vector3(float.Parse(posData[0]),
-                    float.Parse(posData[1]), 1);
+                // Vector3.ToString writes invariant numbers, so they are parsed the same way.
+                newPiece.transform.position = new Vector3(float.Parse(posData[0], System.Globalization.CultureInfo.InvariantCulture),
+                    float.Parse(posData[1], System.Globalization.CultureInfo.InvariantCulture), 1);
 
                 newPiece.transform.eulerAngles = new Vector3(0,0,float.Parse(pieceData[2]));
 
@@ -534,7 +534,7 @@ public class PieceGenerator : MonoBehaviour
 
         //scale down and set the ofsets for the uv`s
 
-        Vector3[] verts = target.mesh.vertices;
+        Vector3[] verts = target.sharedMesh.vertices;
 
         Vector2[] uvs = new Vector2[verts.Length];
 
@@ -552,7 +552,7 @@ public class PieceGenerator : MonoBehaviour
             uvs[i] = new Vector2((verts[i].x / cols) + offsetx, (verts[i].y / rows) + offsety);
         }
 
-        target.mesh.uv = uvs;
+        target.sharedMesh.uv = uvs;
     }
 
     /// <summary>

@@ -90,6 +90,7 @@ public class SlidingPreviewControl: MonoBehaviour, IDragHandler, IPointerDownHan
 		// panel, not the hide anchor.
 		PlayerPrefs.SetFloat("slidingPreviewX", previewRect.anchoredPosition.x);
 		PlayerPrefs.SetFloat("slidingPreviewY", previewRect.anchoredPosition.y);
+		StopAllCoroutines();
 		StartCoroutine(_HidePanel());
 	}
 

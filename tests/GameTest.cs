@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -16,6 +17,7 @@ public abstract class GameTest : IDisposable
     protected Game game;
     protected readonly StringWriter output = new StringWriter();
     readonly TextWriter console = Console.Out;
+    readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
     protected GameTest()
     {
@@ -25,7 +27,12 @@ public abstract class GameTest : IDisposable
         game = Game.Start();
     }
 
-    public void Dispose() { Console.SetOut(console); }
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        CultureInfo.CurrentCulture = culture;
+        Engine.deltaTime = 1f / 64;
+    }
 
     protected void Run(params string[] lines)
     {

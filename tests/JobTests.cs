@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using BigGustave;
@@ -211,11 +212,19 @@ public class JobTests : GameTest
         Run("click Options", "click HintVideo", "click WatchHintVideo", "wait 1");
         Assert.True(Shown("HintVideoNotCompleted"));
         Assert.Equal("3", TextOf("Hints"));
+
+        // At 50 frames a second a turned piece's move ends before its turn does.
+        Engine.deltaTime = 1f / 50;
+        Run("key Escape", "key Escape", "click DontSave");
+        Play(rotation: true);
+        Run("click Hint", "wait 2", "click Hint", "wait 2", "click Hint", "wait 2");
+        Assert.Equal(3, PeiceScript.piecesInPlace);
     }
 
     [Fact]
     public void SaveAndContinue()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Play(pieces: 16, rotation: true);
         Run("click Hint", "wait 2", "wait 1");
         var before = Pieces.Select(p => (p.name, p.transform.position.ToString(), p.transform.eulerAngles.z)).ToArray();
@@ -303,6 +312,8 @@ public class JobTests : GameTest
         Run("slide PreviewSlider 0.5", "wait 0.5");
         Assert.False(Shown("SlidingPreview"));
         Assert.Equal(1, PlayerPrefs.GetInt("UseSlidingPreview"));
+        Run("click SlidingPreviewButton", "click SlidingPreviewButton", "wait 1");
+        Assert.False(Shown("SlidingPreview"));
         Run("key Escape", "click DontSave");
         Play();
         Assert.False(Shown("SlidingPreview"));

@@ -62,6 +62,7 @@ namespace UnityEngine
         public static RenderTexture active { get; set; }
         RenderTexture(int width, int height) : base(width, height) { }
         public static RenderTexture GetTemporary(int width, int height) => new RenderTexture(width, height);
+        public static void ReleaseTemporary(RenderTexture temp) { }
         public void DiscardContents() { }
     }
 

@@ -9,8 +9,8 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        /// <summary>A power of two, so that sums of frame times stay exact.</summary>
-        public const float deltaTime = 1f / 64;
+        /// <summary>A power of two, so that sums of frame times stay exact; a test may set a phone's own.</summary>
+        public static float deltaTime = 1f / 64;
         public static float time { get; private set; }
         static bool playing;
 

@@ -255,6 +255,8 @@ namespace UnityEngine
             return c;
         }
 
+        public void StopAllCoroutines() => Engine.routines.RemoveAll(r => r.owner == this);
+
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0);
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
