@@ -18,6 +18,7 @@ public abstract class GameTest : IDisposable
     protected readonly StringWriter output = new StringWriter();
     readonly TextWriter console = Console.Out;
     readonly CultureInfo culture = CultureInfo.CurrentCulture;
+    readonly float frameTime = Engine.deltaTime;
 
     protected GameTest()
     {
@@ -31,7 +32,7 @@ public abstract class GameTest : IDisposable
     {
         Console.SetOut(console);
         CultureInfo.CurrentCulture = culture;
-        Engine.deltaTime = 1f / 64;
+        Engine.deltaTime = frameTime;
     }
 
     protected void Run(params string[] lines)
