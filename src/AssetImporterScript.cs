@@ -58,7 +58,6 @@ public class AssetImporterScript : MonoBehaviour
         // Records the chosen set for the rest of the game before the gallery is rebuilt.
         FindObjectOfType<AssetsHolder>().importedSet = veraApp1;
 
-        MainMenuControl mainMenu = FindObjectOfType<MainMenuControl>();
 
         var holder = GameObject.Find("MainMenu").transform.GetChild(0).GetChild(0).gameObject;
         // An empty setIcons leaves the gallery empty after Clear; a null array throws here with
@@ -87,7 +86,6 @@ public class AssetImporterScript : MonoBehaviour
         Clear();
         FindObjectOfType<AssetsHolder>().importedSet = veraApp2;
 
-        MainMenuControl mainMenu = FindObjectOfType<MainMenuControl>();
         var holder = GameObject.Find("MainMenu").transform.GetChild(0).GetChild(0).gameObject;
         for (int i = 0; i < veraApp2.setIcons.Length; i++)
         {
@@ -108,7 +106,6 @@ public class AssetImporterScript : MonoBehaviour
         Clear();
         FindObjectOfType<AssetsHolder>().importedSet = veraApp3;
 
-        MainMenuControl mainMenu = FindObjectOfType<MainMenuControl>();
         var holder = GameObject.Find("MainMenu").transform.GetChild(0).GetChild(0).gameObject;
         for (int i = 0; i < veraApp3.setIcons.Length; i++)
         {
@@ -129,7 +126,6 @@ public class AssetImporterScript : MonoBehaviour
         Clear();
         FindObjectOfType<AssetsHolder>().importedSet = veraApp4;
 
-        MainMenuControl mainMenu = FindObjectOfType<MainMenuControl>();
         var holder = GameObject.Find("MainMenu").transform.GetChild(0).GetChild(0).gameObject;
         for (int i = 0; i < veraApp4.setIcons.Length; i++)
         {
@@ -150,7 +146,6 @@ public class AssetImporterScript : MonoBehaviour
         Clear();
         FindObjectOfType<AssetsHolder>().importedSet = veraApp5;
 
-        MainMenuControl mainMenu = FindObjectOfType<MainMenuControl>();
         var holder = GameObject.Find("MainMenu").transform.GetChild(0).GetChild(0).gameObject;
         for (int i = 0; i < veraApp5.setIcons.Length; i++)
         {
@@ -171,7 +166,6 @@ public class AssetImporterScript : MonoBehaviour
         Clear();
         FindObjectOfType<AssetsHolder>().importedSet = veraApp6;
 
-        MainMenuControl mainMenu = FindObjectOfType<MainMenuControl>();
         var holder = GameObject.Find("MainMenu").transform.GetChild(0).GetChild(0).gameObject;
         for (int i = 0; i < veraApp6.setIcons.Length; i++)
         {
@@ -192,7 +186,6 @@ public class AssetImporterScript : MonoBehaviour
         Clear();
         FindObjectOfType<AssetsHolder>().importedSet = veraApp7;
 
-        MainMenuControl mainMenu = FindObjectOfType<MainMenuControl>();
         var holder = GameObject.Find("MainMenu").transform.GetChild(0).GetChild(0).gameObject;
         for (int i = 0; i < veraApp7.setIcons.Length; i++)
         {
@@ -213,7 +206,6 @@ public class AssetImporterScript : MonoBehaviour
         Clear();
         FindObjectOfType<AssetsHolder>().importedSet = veraApp8;
 
-        MainMenuControl mainMenu = FindObjectOfType<MainMenuControl>();
         var holder = GameObject.Find("MainMenu").transform.GetChild(0).GetChild(0).gameObject;
         for (int i = 0; i < veraApp8.setIcons.Length; i++)
         {
@@ -234,7 +226,6 @@ public class AssetImporterScript : MonoBehaviour
         Clear();
         FindObjectOfType<AssetsHolder>().importedSet = veraApp9;
 
-        MainMenuControl mainMenu = FindObjectOfType<MainMenuControl>();
         var holder = GameObject.Find("MainMenu").transform.GetChild(0).GetChild(0).gameObject;
         for (int i = 0; i < veraApp9.setIcons.Length; i++)
         {
@@ -256,7 +247,6 @@ public class AssetImporterScript : MonoBehaviour
 
         FindObjectOfType<AssetsHolder>().importedSet = veraApp10;
 
-        MainMenuControl mainMenu = FindObjectOfType<MainMenuControl>();
         var holder = GameObject.Find("MainMenu").transform.GetChild(0).GetChild(0).gameObject;
         for (int i = 0; i < veraApp10.setIcons.Length; i++)
         {

@@ -259,11 +259,10 @@ public class MainMenuControl : MonoBehaviour
     /// </summary>
     Vector3 RandomCircle(Vector3 center, float angle,float radius)
     {
-        float ang = angle;
         Vector3 pos;
-        pos.x = center.x + radius * Mathf.Sin(ang * Mathf.Deg2Rad);
+        pos.x = center.x + radius * Mathf.Sin(angle * Mathf.Deg2Rad);
         pos.y = center.y;
-        pos.z = center.z + radius * Mathf.Cos(ang * Mathf.Deg2Rad);
+        pos.z = center.z + radius * Mathf.Cos(angle * Mathf.Deg2Rad);
         return pos;
     }
 
@@ -302,7 +301,7 @@ public class MainMenuControl : MonoBehaviour
         // The grid side is the rounded square root of the piece count, for example 9 pieces gives
         // 3 and 16 gives 4, so counts that are not perfect squares are rounded to the nearest
         // grid.
-        PeiceScript.totalPieces = (int)SliderScript.noOfPieces;
+        PeiceScript.totalPieces = SliderScript.noOfPieces;
         if (useRot)
         {
             // The rotation flag is also inverted: 0 means rotation is on. ContinuePuzzle reads it
@@ -315,7 +314,7 @@ public class MainMenuControl : MonoBehaviour
             PlayerPrefs.SetInt("useRotation" + selectedImage, 1);
             tutorialMenu.SetActive(false);
         }
-        gameMenu.GetComponent<PieceGenerator>().GeneratePuzzle( Mathf.RoundToInt(  Mathf.Sqrt((float)SliderScript.noOfPieces))  ,AssetsHolder.Instance.importedSet.setImages[selectedImage],false);
+        gameMenu.GetComponent<PieceGenerator>().GeneratePuzzle( Mathf.RoundToInt(  Mathf.Sqrt(SliderScript.noOfPieces))  ,AssetsHolder.Instance.importedSet.setImages[selectedImage],false);
         slidingPreview.GetComponent<Image>().sprite = AssetsHolder.Instance.importedSet.setImages[selectedImage];
         // The sliding preview is shown while UseSlidingPreview is 0, which is also the value for a
         // missing key.
@@ -439,7 +438,7 @@ public class MainMenuControl : MonoBehaviour
 
         // Resuming uses the current SliderScript.noOfPieces for the grid size rather than a count
         // read from the save.
-        gameMenu.GetComponent<PieceGenerator>().GeneratePuzzle(Mathf.RoundToInt(Mathf.Sqrt((float)SliderScript.noOfPieces)), AssetsHolder.Instance.importedSet.setImages[selectedImage],true);
+        gameMenu.GetComponent<PieceGenerator>().GeneratePuzzle(Mathf.RoundToInt(Mathf.Sqrt(SliderScript.noOfPieces)), AssetsHolder.Instance.importedSet.setImages[selectedImage],true);
         slidingPreview.GetComponent<Image>().sprite = AssetsHolder.Instance.importedSet.setImages[selectedImage];
         if (PlayerPrefs.GetInt("UseSlidingPreview") == 0)
         {

@@ -543,7 +543,7 @@ public class PieceGenerator : MonoBehaviour
         float offsetx = ((float)posX / cols) + uvOffset;
 
         // Same for y, with the half-cell subtracted, e.g. y = 0 in 4 rows gives 0.125.
-        float offsety = ((1f + (float)posY) / rows) - uvOffset;
+        float offsety = ((1f + posY) / rows) - uvOffset;
 
         for (int i = 0; i < verts.Length; i++)
         {
