@@ -89,7 +89,7 @@ public class MainMenuControl : MonoBehaviour
 
     TimeSpan timer;
     TimeSpan oneSecond;
-    TimeSpan oneHour;
+    TimeSpan oneMinute;
 
     public Transform newImgHolder;
 
@@ -111,7 +111,7 @@ public class MainMenuControl : MonoBehaviour
         Instance = this;
         timer = new TimeSpan(0, 0, 0);
         oneSecond = new TimeSpan(0, 0, 1);
-        oneHour = new TimeSpan(0, 1, 0);
+        oneMinute = new TimeSpan(0, 1, 0);
 
         if (PlayerPrefs.HasKey("lastWheelPoint"))
         {
@@ -257,7 +257,7 @@ public class MainMenuControl : MonoBehaviour
     /// Returns a point on a horizontal circle around center: angle 0 lies on +z, 90 on +x, and y
     /// stays the same as center.
     /// </summary>
-    Vector3 RandomCircle(Vector3 center, float angle,float radius)
+    Vector3 PointOnCircle(Vector3 center, float angle,float radius)
     {
         Vector3 pos;
         pos.x = center.x + radius * Mathf.Sin(angle * Mathf.Deg2Rad);

@@ -174,7 +174,7 @@ public class PieceGenerator : MonoBehaviour
     }
 
     //generate the main puzzle
-    public void GeneratePuzzle(int i,Sprite _tex, bool _isContinue = false)
+    public void GeneratePuzzle(int gridSize,Sprite _tex, bool _isContinue = false)
     {
         if (gameCam == null)
         {
@@ -193,8 +193,8 @@ public class PieceGenerator : MonoBehaviour
         bgRend.sprite = tex;
 
         //set the number of cols and rows and destroy any existing one
-        cols = i;
-        rows = i;
+        cols = gridSize;
+        rows = gridSize;
         
         DestroyAllPieces();
         
