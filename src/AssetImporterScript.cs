@@ -68,14 +68,14 @@ public class AssetImporterScript : MonoBehaviour
             // SetParent keeps world position by default, so the scale and position are reset
             // afterwards to fit the holder.
             temp.transform.SetParent(holder.transform);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
 
             temp.GetComponent<UnityEngine.UI.Image>().sprite = veraApp1.setIcons[i];
 
 
             // Placed at the holder origin; any layout on the holder does the actual arrangement.
-            temp.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localPosition = Vector3.zero;
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
             // Tiles are named by index, e.g. "0", "1", "2", so code can look up an icon by its
             // position in setIcons.
             temp.name = "" + i;
@@ -91,13 +91,13 @@ public class AssetImporterScript : MonoBehaviour
         {
             GameObject temp = Instantiate(galeryPrefab);
             temp.transform.SetParent(holder.transform);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
 
             temp.GetComponent<UnityEngine.UI.Image>().sprite = veraApp2.setIcons[i];
 
 
-            temp.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localPosition = Vector3.zero;
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
             temp.name = "" + i;
         }
     }
@@ -111,13 +111,13 @@ public class AssetImporterScript : MonoBehaviour
         {
             GameObject temp = Instantiate(galeryPrefab);
             temp.transform.SetParent(holder.transform);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
 
             temp.GetComponent<UnityEngine.UI.Image>().sprite = veraApp3.setIcons[i];
 
 
-            temp.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localPosition = Vector3.zero;
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
             temp.name = "" + i;
         }
     }
@@ -131,13 +131,13 @@ public class AssetImporterScript : MonoBehaviour
         {
             GameObject temp = Instantiate(galeryPrefab);
             temp.transform.SetParent(holder.transform);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
 
             temp.GetComponent<UnityEngine.UI.Image>().sprite = veraApp4.setIcons[i];
 
 
-            temp.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localPosition = Vector3.zero;
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
             temp.name = "" + i;
         }
     }
@@ -151,13 +151,13 @@ public class AssetImporterScript : MonoBehaviour
         {
             GameObject temp = Instantiate(galeryPrefab);
             temp.transform.SetParent(holder.transform);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
 
             temp.GetComponent<UnityEngine.UI.Image>().sprite = veraApp5.setIcons[i];
 
 
-            temp.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localPosition = Vector3.zero;
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
             temp.name = "" + i;
         }
     }
@@ -171,13 +171,13 @@ public class AssetImporterScript : MonoBehaviour
         {
             GameObject temp = Instantiate(galeryPrefab);
             temp.transform.SetParent(holder.transform);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
 
             temp.GetComponent<UnityEngine.UI.Image>().sprite = veraApp6.setIcons[i];
 
 
-            temp.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localPosition = Vector3.zero;
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
             temp.name = "" + i;
         }
     }
@@ -191,13 +191,13 @@ public class AssetImporterScript : MonoBehaviour
         {
             GameObject temp = Instantiate(galeryPrefab);
             temp.transform.SetParent(holder.transform);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
 
             temp.GetComponent<UnityEngine.UI.Image>().sprite = veraApp7.setIcons[i];
 
 
-            temp.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localPosition = Vector3.zero;
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
             temp.name = "" + i;
         }
     }
@@ -211,13 +211,13 @@ public class AssetImporterScript : MonoBehaviour
         {
             GameObject temp = Instantiate(galeryPrefab);
             temp.transform.SetParent(holder.transform);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
 
             temp.GetComponent<UnityEngine.UI.Image>().sprite = veraApp8.setIcons[i];
 
 
-            temp.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localPosition = Vector3.zero;
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
             temp.name = "" + i;
         }
     }
@@ -231,13 +231,13 @@ public class AssetImporterScript : MonoBehaviour
         {
             GameObject temp = Instantiate(galeryPrefab);
             temp.transform.SetParent(holder.transform);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
 
             temp.GetComponent<UnityEngine.UI.Image>().sprite = veraApp9.setIcons[i];
 
 
-            temp.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localPosition = Vector3.zero;
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
             temp.name = "" + i;
         }
     }
@@ -252,13 +252,13 @@ public class AssetImporterScript : MonoBehaviour
         {
             GameObject temp = Instantiate(galeryPrefab);
             temp.transform.SetParent(holder.transform);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
 
             temp.GetComponent<UnityEngine.UI.Image>().sprite = veraApp10.setIcons[i];
 
 
-            temp.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
-            temp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            temp.GetComponent<RectTransform>().localPosition = Vector3.zero;
+            temp.GetComponent<RectTransform>().localScale = Vector3.one;
             temp.name = "" + i;
         }
     }

@@ -109,7 +109,7 @@ public class MainMenuControl : MonoBehaviour
     private void Awake()
     {
         Instance = this;
-        timer = new TimeSpan(0, 0, 0);
+        timer = TimeSpan.Zero;
         oneSecond = new TimeSpan(0, 0, 1);
         oneMinute = new TimeSpan(0, 1, 0);
 
@@ -473,7 +473,7 @@ public class MainMenuControl : MonoBehaviour
         }
         else
         {
-            timer = new TimeSpan(0, 0, 0);
+            timer = TimeSpan.Zero;
             timerGameDisplay.text = timer.ToString();
             InvokeRepeating("TimerTick", 0, 1);
         }
